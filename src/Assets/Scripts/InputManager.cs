@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class InputManager : MonoBehaviour
+{
+	private void Awake()
+	{
+		
+	}
+
+	private void Update()
+	{
+	}
+}

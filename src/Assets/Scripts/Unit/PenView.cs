@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class PenView : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UnitViewCollider : MonoBehaviour
+{
+    public UnitView unit_view;
+}
