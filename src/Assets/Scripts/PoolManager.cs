@@ -55,7 +55,7 @@ public class PoolManager : MonoBehaviour
 		return null;
 	}
 
-	public void GOReturnToPool(GO_TYPE goType, GameObject go, bool setActive)
+	public void GOReturnToPool(GO_TYPE goType, GameObject go, bool setActive = false)
 	{
 		foreach (GO_POOL goPool in m_go_pools)
 		{

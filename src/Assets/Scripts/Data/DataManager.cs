@@ -46,3 +46,40 @@ public enum GO_TYPE
 }
 
 public delegate void COMMAND_DO_DELEGATE( PPAPCommand cmd, bool isDo );
+
+public enum UNIT_TYPE
+{
+    APPLE,
+    PEN,
+    PINEAPPLE,
+    APPLE_PEN,
+    PINEAPPLE_PEN,
+    PPAP,
+}
+
+public enum UNIT_STATE
+{
+    IDLE,
+    IN_BORN,
+    IN_COMBINE,
+    IN_DOWN,
+}
+
+public enum PPAP_CMD_TYPE
+{
+    NEW,
+    MOVE,
+    RELEASE,
+    ACTIVE,
+    COMBINE,
+}
+
+public struct PPAP_LOCATION
+{
+    public int row;
+    public int col;
+}
+
+public delegate void PPAP_DATA_RESET_DELEGATE( );
+public delegate void PPAP_HINT_RESET_DELEGATE( );
+public delegate void PPAP_COIN_ADDED_DELEGATE( int fromRow, int fromCol );

@@ -143,7 +143,7 @@ public class UnitData
 
     public void SetCombine(bool isInCombine, int combineRow, int combineCol)
     {
-        SetState(UNIT_STATE.IN_COMBINE);
+        SetState(isInCombine ? UNIT_STATE.IN_COMBINE : UNIT_STATE.IDLE);
         m_combine_row = combineRow;
         m_combine_col = combineCol;
         m_combine_time_click.Reset();
