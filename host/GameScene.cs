@@ -20,10 +20,10 @@ namespace PPAP.Host
         // The looks of a unit view: a content for each unit type, with and without a coin, and the sprites it draws.
         static readonly (UNIT_TYPE type, bool coin, string[] parts)[] CONTENTS = {
             (UNIT_TYPE.APPLE, false, new[] { "apple" }),
-            (UNIT_TYPE.APPLE, true, new[] { "apple", "coin" }),
+            (UNIT_TYPE.APPLE, true, new[] { "apple" }),
             (UNIT_TYPE.PEN, false, new[] { "pen" }),
             (UNIT_TYPE.PINEAPPLE, false, new[] { "pineapple" }),
-            (UNIT_TYPE.PINEAPPLE, true, new[] { "pineapple", "coin" }),
+            (UNIT_TYPE.PINEAPPLE, true, new[] { "pineapple" }),
             (UNIT_TYPE.APPLE_PEN, false, new[] { "apple", "pen" }),
             (UNIT_TYPE.PINEAPPLE_PEN, false, new[] { "pineapple", "pen" }),
             (UNIT_TYPE.PPAP, false, new[] { "pineapple", "apple", "pen 0", "pen 1" }),
@@ -57,7 +57,7 @@ namespace PPAP.Host
             Set(data, "m_player_data", JsonUtility.FromJson<PlayerData>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Assets", "Data", "player_data.json"))));
             List<PenSpriteData> penSprites = new List<PenSpriteData>();
             for (int i = 0; i < DataManager.PEN_COUNT; ++i)
-                penSprites.Add(new PenSpriteData { pen_index = i, pen_sprite_01 = new Sprite("pen " + i), pen_sprite_02 = new Sprite("pen " + i + " b") });
+                penSprites.Add(new PenSpriteData { pen_index = i, pen_sprite_01 = new Sprite("pen " + i) });
             Set(data, "m_pen_sprites", penSprites);
             m_managers.AddComponent<PPAPManager>();
             m_managers.AddComponent<AdsManager>();

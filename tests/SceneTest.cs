@@ -17,7 +17,7 @@ public abstract class SceneTest : IDisposable
 
     protected SceneTest()
     {
-        Environment.SetEnvironmentVariable(Application.DATA_DIR_VARIABLE, DataDir);
+        Environment.SetEnvironmentVariable("PPAP_DATA_DIR", DataDir);
         Console.SetOut(Output);
         UnityEngine.Random.InitState(0);
     }

@@ -16,8 +16,6 @@ namespace UnityEngine
 
     public static class Application
     {
-        public const string DATA_DIR_VARIABLE = "PPAP_DATA_DIR";
-
         public static int targetFrameRate = -1;
 
         // This desktop player: input comes from the mouse.
@@ -28,7 +26,7 @@ namespace UnityEngine
         {
             get
             {
-                string path = Environment.GetEnvironmentVariable(DATA_DIR_VARIABLE);
+                string path = Environment.GetEnvironmentVariable("PPAP_DATA_DIR");
                 if (string.IsNullOrEmpty(path))
                     path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".local", "share", "PPAP");
                 Directory.CreateDirectory(path);
