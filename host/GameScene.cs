@@ -310,8 +310,9 @@ namespace PPAP.Host
                 if (!child.gameObject.activeSelf || view == null)
                     continue;
                 (int, int) cell = ((int)Math.Floor(-child.localPosition.y / CELL), (int)Math.Floor(child.localPosition.x / CELL));
+                ViewContent content = view.GetCurContent();
                 if (view.GetDataID() >= 0)
-                    cells[cell] = CODES[view.GetCurContent().unit_type] + (view.GetCurContent().has_coin ? "$" : "");
+                    cells[cell] = CODES[content.unit_type] + (content.has_coin ? "$" : "");
                 else if (!cells.ContainsKey(cell))
                     cells[cell] = view.GetHintGrid().can_combine ? "*+" : "*";
             }
