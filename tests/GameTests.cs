@@ -248,5 +248,12 @@ public class GameTests : SceneTest
         Scene.Wait(0.5f);
         Assert.Equal("AP", Cell(6, 0));
         Assert.Equal(".", Unit(5, 0));
+
+        int id = Scene.PPAP.GetUnitID();
+        commands.AddCommand(new PPAPCommandNew(id, UNIT_TYPE.APPLE, 6, 4, true, 3, 4));
+        commands.AddCommand(new PPAPCommandRelease(id, UNIT_TYPE.APPLE, 6, 4));
+        commands.StepBack();
+        UnitData restored = Scene.PPAP.GetGridData(6, 4).GetUnit();
+        Assert.Equal((true, 3, 4), (restored.HasCoin(), restored.GetPenIndex0(), restored.GetPenIndex1()));
     }
 }

@@ -637,6 +637,11 @@ public class PPAPCommandRelease : PPAPCommand
 	public int release_row;
 	public int release_col;
 
+	public bool release_has_coin;
+
+	public int release_pen_index_0;
+	public int release_pen_index_1;
+
 	PPAPManager m_ppap_manager;
 
 	public PPAPCommandRelease(int unitID, UNIT_TYPE type, int row, int col)
@@ -658,13 +663,16 @@ public class PPAPCommandRelease : PPAPCommand
 	{
 		GridData grid = m_ppap_manager.GetGridData (release_row, release_col);
 		UnitData unit = grid.GetUnit ();
+		release_has_coin = unit.HasCoin ();
+		release_pen_index_0 = unit.GetPenIndex0 ();
+		release_pen_index_1 = unit.GetPenIndex1 ();
 		unit.Release ();
 		grid.SetUnitData (null);
 	}
 
 	protected override void UndoCMD()
 	{
-		UnitData unit = new UnitData (release_unit_id, release_unit_type, false, 0, 0);
+		UnitData unit = new UnitData (release_unit_id, release_unit_type, release_has_coin, release_pen_index_0, release_pen_index_1);
 		if (release_row == -1 && release_col == -1)
 		{
 			m_ppap_manager.SetWillSpawnUnit (unit);
