@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using PPAP.Host;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -130,6 +131,13 @@ public class GameTests : SceneTest
         Assert.Equal(0, Scene.PPAP.GetPPAPScore());
         Assert.Equal(1, Saved().ppap_score);
         Assert.Single(Output.ToString().Split('\n'), line => line.Contains("reported"));
+
+        Scene = new GameScene();
+        GameCenter.PostScore("ppap_score", "rival", 5);
+        Scene.Frame();
+        Scene.Click("play");
+        GameOver();
+        Assert.Equal(2, Output.ToString().Split('\n').Count(line => line.Contains("reported 1 to")));
     }
 
     [Fact]

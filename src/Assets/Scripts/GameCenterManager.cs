@@ -22,7 +22,7 @@ public class GameCenterManager : MonoBehaviour
 	{
 		foreach (IScore score in scores)
 		{
-			if (score.value > m_leaderboard_score)
+			if (score.userID == Social.localUser.id && score.value > m_leaderboard_score)
 				m_leaderboard_score = score.value;
 		}
 	}
