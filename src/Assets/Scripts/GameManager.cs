@@ -55,7 +55,7 @@ public class GameManager : MonoBehaviour
 		SetState (GAME_STATE.MAIN);
 	}
 
-	public void MainToScore()
+	public void MainToStore()
 	{
 		SetState (GAME_STATE.STORE);
 	}

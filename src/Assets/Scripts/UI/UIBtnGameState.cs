@@ -46,7 +46,7 @@ public class UIBtnGameState : MonoBehaviour
             case GAME_STATE.STORE:
 
                 if (curState == GAME_STATE.MAIN)
-                    m_game_manager.MainToScore();
+                    m_game_manager.MainToStore();
                 else
                     Debug.LogError("UIBtnGameState Error : toSkins");
 
