@@ -102,7 +102,7 @@ public class UnitData
 
             case UNIT_STATE.IN_COMBINE:
 
-                if (m_combine_row != -1 && m_combine_row != -1)
+                if (m_combine_row != -1 && m_combine_col != -1)
                 {
                     if (m_combine_time_click.Click(time))
                     {
@@ -174,7 +174,7 @@ public class UnitData
         int moveRowStart = m_grid.col == col ? (m_grid.row + 1) : m_grid.row;
         int moveRow = -1;
 
-        for (int row = moveRowStart; row < 7; ++row)
+        for (int row = moveRowStart; row < PPAPManager.GRID_ROW; ++row)
         {
             GridData gridData = m_ppap_manager.GetGridData(row, col);
             if (gridData.GetUnit() == null)
@@ -308,7 +308,7 @@ public class UnitData
         offsetGrids[1].row = 0;
 
         offsetGrids[2].col = 1;
-        offsetGrids[1].row = 0;
+        offsetGrids[2].row = 0;
 
         for (int i = 0; i < offsetGrids.Length; ++i)
         {
@@ -321,7 +321,7 @@ public class UnitData
                 continue;
 
             UnitData unit = grid.GetUnit();
-            if (unit == null || (unit != null && unit.GetUnitState() != UNIT_STATE.IDLE))
+            if (unit == null || unit.GetUnitState() != UNIT_STATE.IDLE)
                 continue;
 
             bool isCombine = GetCombineType(unit.GetUnitType(), m_unit_type, ref combineType);
