@@ -179,8 +179,6 @@ public class DataManager : MonoBehaviour
 			}
 		}
 
-		int randomIndex = availablePenDatas[UnityEngine.Random.Range(0, availablePenDatas.Count)];
-
-		return randomIndex;
+		return availablePenDatas[UnityEngine.Random.Range(0, availablePenDatas.Count)];
 	}
 }

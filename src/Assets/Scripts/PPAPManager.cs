@@ -270,7 +270,7 @@ public class PPAPManager : MonoBehaviour
 		bool hasCoin = false;
 		if (rndType == 0 || rndType == 2)
 		{
-			hasCoin = UnityEngine.Random.Range (0, 4) == 0 ? true : false;
+			hasCoin = UnityEngine.Random.Range (0, 4) == 0;
 		}
 
 		//rand 2 pen
