@@ -268,7 +268,7 @@ public class PPAPManager : MonoBehaviour
 
 		//random coin
 		bool hasCoin = false;
-		if (rndType == 0 || rndType == 2)
+		if (rndType == (int)UNIT_TYPE.APPLE || rndType == (int)UNIT_TYPE.PINEAPPLE)
 		{
 			hasCoin = UnityEngine.Random.Range (0, 4) == 0;
 		}

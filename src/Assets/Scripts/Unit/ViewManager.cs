@@ -84,7 +84,7 @@ public class ViewManager : MonoBehaviour
         var coinView = coinViewGO.GetComponent<CoinView>();
         coinView.gameObject.SetActive( true );
 
-        Vector3 tempPos = m_views_root.TransformPoint( new Vector3( (fromCol + 0.5f) * UNIT_SIZE, (fromRow + 0.5f) * -1.4f, 0 ) );
+        Vector3 tempPos = m_views_root.TransformPoint( new Vector3( (fromCol + 0.5f) * UNIT_SIZE, (fromRow + 0.5f) * -UNIT_SIZE, 0 ) );
         Vector2 fromPos = new Vector2( tempPos.x, tempPos.y );
 
         coinView.SetMove( fromPos, m_coin_pos );
@@ -130,12 +130,12 @@ public class ViewManager : MonoBehaviour
 
         if( isDo )
         {
-            Vector2 pos = new Vector2( (cmd.move_to_col + 0.5f) * UNIT_SIZE, (cmd.move_to_row + 0.5f) * -1.4f );
+            Vector2 pos = new Vector2( (cmd.move_to_col + 0.5f) * UNIT_SIZE, (cmd.move_to_row + 0.5f) * -UNIT_SIZE );
             unitView.SetMove( pos, false );
         }
         else
         {
-            Vector2 pos = new Vector2( (cmd.move_from_col + 0.5f) * UNIT_SIZE, (cmd.move_from_row + 0.5f) * -1.4f );
+            Vector2 pos = new Vector2( (cmd.move_from_col + 0.5f) * UNIT_SIZE, (cmd.move_from_row + 0.5f) * -UNIT_SIZE );
             unitView.SetMove( pos, false );
         }
     }
@@ -182,7 +182,7 @@ public class ViewManager : MonoBehaviour
 
         int offsetRow = cmd.combine_to_row - cmd.combine_from_row;
         int offsetCol = cmd.combine_to_col - cmd.combine_from_col;
-        Vector2 offsetPos = new Vector2( offsetCol * UNIT_SIZE, offsetRow * -1.4f );
+        Vector2 offsetPos = new Vector2( offsetCol * UNIT_SIZE, offsetRow * -UNIT_SIZE );
 
         fromUnitView.SetCombine( offsetPos, cmd.combine_to_unit_type, cmd.combine_unit_type, isDo );
         toUnitView.SetCombine( Vector2.zero, cmd.combine_from_unit_type, cmd.combine_unit_type, isDo );
@@ -226,12 +226,12 @@ public class ViewManager : MonoBehaviour
         unitView.transform.SetParent( m_views_root );
 
         float posX = (col + 0.5f) * UNIT_SIZE;
-        float posY = (row + 0.5f) * -1.4f;
+        float posY = (row + 0.5f) * -UNIT_SIZE;
 
         if( row == -1 && col == -1 )
         {
             posX = 3.5f;
-            posY = 1.4f;
+            posY = UNIT_SIZE;
         }
 
         Vector2 pos = new Vector2( posX, posY );
@@ -279,7 +279,7 @@ public class ViewManager : MonoBehaviour
             unitView.Init( -1, hintData.unit_type, hintGrid.has_coin, hintGrid.pen_index_0, hintGrid.pen_index_1 );
             unitView.transform.SetParent( m_views_root );
 
-            Vector2 pos = new Vector2( (hintGrid.loc.col + 0.5f) * UNIT_SIZE, (hintGrid.loc.row + 0.5f) * -1.4f );
+            Vector2 pos = new Vector2( (hintGrid.loc.col + 0.5f) * UNIT_SIZE, (hintGrid.loc.row + 0.5f) * -UNIT_SIZE );
             unitView.SetMove( pos, true );
 
             unitView.transform.localScale = Vector3.one;
