@@ -26,10 +26,7 @@ public class GridData
 
 	public void Clear()
 	{
-		if (m_unit_data != null)
-		{
-			m_unit_data = null;
-		}
+		m_unit_data = null;
 	}
 
 	public bool Update(float time)
