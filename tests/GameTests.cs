@@ -60,6 +60,13 @@ public class GameTests : SceneTest
         Scene.Wait(1);
         Assert.Equal(unit, Cell(1, 2));
         Assert.Equal(".", Cell(0, 2));
+
+        // Units that fall side by side keep pace: each grid is updated every frame.
+        Place(UNIT_TYPE.APPLE_PEN, 2, 1);
+        Place(UNIT_TYPE.APPLE_PEN, 2, 3);
+        for (int frame = 0; frame < 60; ++frame, Scene.Frame())
+            for (int row = 2; row < PPAPManager.GRID_ROW; ++row)
+                Assert.Equal(Unit(row, 1), Unit(row, 3));
     }
 
     [Fact]

@@ -472,7 +472,7 @@ public class PPAPManager : MonoBehaviour
 		{
 			for (int col = 0; col < GRID_COL; ++col)
 			{
-				needUpdateGrid = needUpdateGrid || m_grid_datas [row, col].Update (Time.deltaTime);
+				needUpdateGrid = m_grid_datas [row, col].Update (Time.deltaTime) || needUpdateGrid;
 			}
 		}
 		return needUpdateGrid;
