@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using PPAP.Host;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -110,6 +111,16 @@ public class GameTests : SceneTest
         Scene.Wait(5);
         Assert.False(stars.gameObject.activeSelf);
         Assert.Same(stars.gameObject, GameObject.FindWithTag("Pool").GetComponent<PoolManager>().GetGOFromPool(GO_TYPE.EFFECT_STARS));
+
+        // An effect whose countdown is set to 2 seconds, as in the inspector, returns after 2 seconds, not 5.
+        GameObject effect = new GameObject("Stars");
+        effect.SetActive(false);
+        ReturnPool returnPool = effect.AddComponent<ReturnPool>();
+        foreach ((string field, object value) in new (string, object)[] { ("m_go_type", GO_TYPE.EFFECT_STARS), ("m_need_count_down", true), ("m_counting", 2.0f) })
+            typeof(ReturnPool).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(returnPool, value);
+        effect.SetActive(true);
+        Scene.Wait(2.1f);
+        Assert.False(effect.activeSelf);
     }
 
     [Fact]

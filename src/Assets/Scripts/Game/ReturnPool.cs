@@ -17,6 +17,7 @@ public class ReturnPool : MonoBehaviour
     private void Awake()
     {
         m_need_count_down_origin = m_need_count_down;
+        m_counting_origin = m_counting;
     }
 
     // Use this for initialization
