@@ -44,7 +44,7 @@ public class TimeClick
 
     public void SetOver()
     {
-        m_is_over = false;
+        m_is_over = true;
         m_click = 0;
     }
 }
