@@ -246,7 +246,7 @@ namespace PPAP.Host
         }
 
         // A serialized field, set as Unity's scene loader sets it.
-        static void Set(object target, string field, object value)
+        public static void Set(object target, string field, object value)
         {
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using PPAP.Host;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -116,8 +115,9 @@ public class GameTests : SceneTest
         GameObject effect = new GameObject("Stars");
         effect.SetActive(false);
         ReturnPool returnPool = effect.AddComponent<ReturnPool>();
-        foreach ((string field, object value) in new (string, object)[] { ("m_go_type", GO_TYPE.EFFECT_STARS), ("m_need_count_down", true), ("m_counting", 2.0f) })
-            typeof(ReturnPool).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(returnPool, value);
+        GameScene.Set(returnPool, "m_go_type", GO_TYPE.EFFECT_STARS);
+        GameScene.Set(returnPool, "m_need_count_down", true);
+        GameScene.Set(returnPool, "m_counting", 2.0f);
         effect.SetActive(true);
         Scene.Wait(2.1f);
         Assert.False(effect.activeSelf);
